@@ -1,0 +1,92 @@
+using System.Runtime.InteropServices;
+
+
+namespace ORiN2.ManagedCAO
+{
+    ///<summary>
+    ///拡張用オブジェクトを格納するコレクションです．
+    ///CCaoCollectionクラスを継承しています．
+    ///</summary>
+    public class CCaoExtensions : CCaoCollection<CCaoExtension>
+    {
+        private interop.CAO.CaoExtensions _rawCaoExtensions;
+
+        /// <summary>
+        /// 初期化します．
+        /// </summary>
+        /// <param name="exts"></param>
+        internal CCaoExtensions(interop.CAO.CaoExtensions exts)
+        {
+            this._rawCaoExtensions = exts;
+        }
+
+        /// <summary>
+        /// 拡張用オブジェクトをコレクションに追加します．
+        /// </summary>
+        /// <param name="strName">拡張用オブジェクトの名前</param>
+        /// <param name="strOption">オプション．CaoConst.csを参照．</param>
+        /// <returns></returns>
+        public CCaoExtension Add(string strName, string strOption)
+        {
+            // The COM add runs outside the lock; only the cache lookup and the insert are
+            // serialized.
+            var rawExts = _rawCaoExtensions.Add(strName, strOption);
+
+            lock (this)
+            {
+                var exts = GetSameComObjectInstance(rawExts);
+                if (exts == null)
+                {
+                    exts = new CCaoExtension(rawExts);
+                    Add(exts);
+                }
+                else
+                {
+                    // A wrapper already exists for this object, so the extra reference just
+                    // obtained is dropped and the cached wrapper is returned.
+                    MarshalUtil.ReleaseComObject(rawExts);
+                }
+
+                return exts;
+            }
+        }
+
+        /// <summary>
+        /// Returns only wrappers that are already cached; an item that exists in COM but was never
+        /// added here gives null.
+        /// </summary>
+        protected override CCaoExtension Get(object index)
+        {
+            interop.CAO.CaoExtension rawExt = _rawCaoExtensions.Item(index);
+            if (rawExt == null)
+            {
+                return null;
+            }
+            CCaoExtension exts = GetSameComObjectInstance(rawExt);
+            // Only the temporary reference from Item is released; the cached wrapper holds its
+            // own.
+            Marshal.ReleaseComObject(rawExt);
+
+            return exts;
+        }
+
+        protected override void ReleaseUnmanagedObjects()
+        {
+            if (this._rawCaoExtensions != null)
+            {
+                MarshalUtil.ReleaseComObject(this._rawCaoExtensions);
+            }
+            this._rawCaoExtensions = null;
+        }
+
+        protected override void RemoveRawObject(string name)
+        {
+            _rawCaoExtensions.Remove(name);
+        }
+
+        protected override void ClearRawObject()
+        {
+            this._rawCaoExtensions.Clear();
+        }
+    }
+}
