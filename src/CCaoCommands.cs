@@ -61,7 +61,7 @@ namespace ORiN2.ManagedCAO
             // Gives null for a command that exists in COM but was never added through this
             // collection.
             var task = GetSameComObjectInstance(rawCmd);
-            Marshal.ReleaseComObject(rawCmd);
+            MarshalUtil.ReleaseComObject(rawCmd);
 
             return task;
         }

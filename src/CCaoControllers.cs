@@ -68,7 +68,7 @@ namespace ORiN2.ManagedCAO
 
             var ctrl = GetSameComObjectInstance(rawCtrl);
             // Releases the temporary reference from Item; the cached wrapper keeps its own.
-            Marshal.ReleaseComObject(rawCtrl);
+            MarshalUtil.ReleaseComObject(rawCtrl);
 
             return ctrl;
         }

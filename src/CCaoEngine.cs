@@ -147,7 +147,7 @@ namespace ORiN2.ManagedCAO
                     }
                     if (_rawCaoEngine != null)
                     {
-                        Marshal.ReleaseComObject(_rawCaoEngine);
+                        MarshalUtil.ReleaseComObject(_rawCaoEngine);
                         _rawCaoEngine = null;
                     }
                     // Gives 4 attempts in total: 1 initial try plus 3 retries, 100 ms apart. On

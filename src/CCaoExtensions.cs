@@ -65,7 +65,7 @@ namespace ORiN2.ManagedCAO
             CCaoExtension exts = GetSameComObjectInstance(rawExt);
             // Only the temporary reference from Item is released; the cached wrapper holds its
             // own.
-            Marshal.ReleaseComObject(rawExt);
+            MarshalUtil.ReleaseComObject(rawExt);
 
             return exts;
         }

@@ -71,7 +71,7 @@ namespace ORiN2.ManagedCAO
             CCaoFile wrapperCaoFile = GetSameComObjectInstance(rawCaoFile);
 
             // Released unconditionally because this reference was only used for the lookup.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rawCaoFile);
+            MarshalUtil.ReleaseComObject(rawCaoFile);
             return wrapperCaoFile;
         }
 

@@ -70,7 +70,7 @@ namespace ORiN2.ManagedCAO
             CCaoRobot wrapperCaoRobot = GetSameComObjectInstance(rawCaoRobot);
 
             // Released unconditionally because this reference was only used for the lookup.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rawCaoRobot);
+            MarshalUtil.ReleaseComObject(rawCaoRobot);
             return wrapperCaoRobot;
         }
 

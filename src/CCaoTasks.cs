@@ -77,7 +77,7 @@ namespace ORiN2.ManagedCAO
 
             // The lookup reference is released in every case because the tracked wrapper keeps its
             // own.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rawCaoTask);
+            MarshalUtil.ReleaseComObject(rawCaoTask);
             return wrapperCaoTask;
         }
 

@@ -72,7 +72,7 @@ namespace ORiN2.ManagedCAO
             CCaoVariable wrapperCaoVariable = GetSameComObjectInstance(rawCaoVariable);
 
             // The lookup reference is always released, since the tracked wrapper keeps its own.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rawCaoVariable);
+            MarshalUtil.ReleaseComObject(rawCaoVariable);
             return wrapperCaoVariable;
         }
 

@@ -77,7 +77,7 @@ namespace ORiN2.ManagedCAO
             CCaoWorkspace wrapperCaoWorkspace = GetSameComObjectInstance(rawCaoWorkspace);
 
             // The lookup reference is always released; the tracked wrapper keeps its own.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(rawCaoWorkspace);
+            MarshalUtil.ReleaseComObject(rawCaoWorkspace);
             return wrapperCaoWorkspace;
         }
 
