@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Xunit;
@@ -14,6 +15,26 @@ namespace ORiN2.ManagedCAO.Tests
         public static CCaoController NewController(CCaoEngine engine, string name)
         {
             return engine.Workspaces[0].AddController(name, Provider);
+        }
+    }
+
+    /// <summary>
+    /// A test on one controller "RC1" of a new engine, which is disposed after the test.
+    /// </summary>
+    public abstract class OnController : IDisposable
+    {
+        protected OnController()
+        {
+            Ctrl = StandIn.NewController(Engine, "RC1");
+        }
+
+        protected CCaoEngine Engine { get; } = new CCaoEngine();
+
+        protected CCaoController Ctrl { get; }
+
+        public void Dispose()
+        {
+            Engine.Dispose();
         }
     }
 
