@@ -1,10 +1,5 @@
-using System;
-
 namespace ORiN2.ManagedCAO
 {
-  /// <summary>
-  /// 制御対象に関する機能を包含するCaoControllerクラスの.NET Frameworkラッパークラスです
-  /// </summary>
   public partial class CCaoController
   {
     #region イベント
