@@ -449,7 +449,8 @@ namespace ORiN2.ManagedCAO
         // Dead weak references are pruned on every append, so the list does not keep growing over
         // a long session.
         CleanupCreatedMessageList();
-        _createdMessageList.Add(new GenericsWeakReference<CCaoMessageBase>(message));
+        // After release the list is null, and a message that arrives then is not tracked.
+        _createdMessageList?.Add(new GenericsWeakReference<CCaoMessageBase>(message));
       }
     }
 

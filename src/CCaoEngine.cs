@@ -118,9 +118,6 @@ namespace ORiN2.ManagedCAO
             // one thread.
             if (_initialized == true) { return; }
 
-            // Set before the attempt; if all retries fail and the exception propagates, later
-            // calls return without creating anything, and the fields stay null.
-            _initialized = true;
             int retryCount = 0;
             while (true)
             {
@@ -161,6 +158,8 @@ namespace ORiN2.ManagedCAO
                         throw;
                     continue;
                 }
+                // Set only after success, so a call after a failed creation tries again.
+                _initialized = true;
                 break;
             }
         }

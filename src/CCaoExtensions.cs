@@ -52,8 +52,8 @@ namespace ORiN2.ManagedCAO
         }
 
         /// <summary>
-        /// Returns only wrappers that are already cached; an item that exists in COM but was never
-        /// added here gives null.
+        /// Returns the cached wrapper; an item that exists in COM but was never added here is
+        /// wrapped and cached.
         /// </summary>
         protected override CCaoExtension Get(object index)
         {
@@ -63,9 +63,17 @@ namespace ORiN2.ManagedCAO
                 return null;
             }
             CCaoExtension exts = GetSameComObjectInstance(rawExt);
-            // Only the temporary reference from Item is released; the cached wrapper holds its
-            // own.
-            MarshalUtil.ReleaseComObject(rawExt);
+            if (exts == null)
+            {
+                exts = new CCaoExtension(rawExt);
+                Add(exts);
+            }
+            else
+            {
+                // Only the temporary reference from Item is released; the cached wrapper holds
+                // its own.
+                MarshalUtil.ReleaseComObject(rawExt);
+            }
 
             return exts;
         }

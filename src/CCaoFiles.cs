@@ -67,11 +67,17 @@ namespace ORiN2.ManagedCAO
 
             if (rawCaoFile == null)
                 return null;
-            // Gives null for files never added through this collection.
+            // A file never added through this collection, such as a copy, is wrapped and tracked
+            // here.
             CCaoFile wrapperCaoFile = GetSameComObjectInstance(rawCaoFile);
-
-            // Released unconditionally because this reference was only used for the lookup.
-            MarshalUtil.ReleaseComObject(rawCaoFile);
+            if (wrapperCaoFile == null)
+            {
+                wrapperCaoFile = new CCaoFile(rawCaoFile);
+                base.Add(wrapperCaoFile);
+            }
+            else
+                // Only the lookup reference is released; the tracked wrapper keeps its own.
+                MarshalUtil.ReleaseComObject(rawCaoFile);
             return wrapperCaoFile;
         }
 

@@ -127,8 +127,8 @@ namespace ORiN2.ManagedCAO
         /// <param name="fAccel">Acceleration: 0.01-100.00 [%]</param>
         public void Accelerate(int lAxis, float fAccel)
         {
-            // Deceleration defaults to 0 when only acceleration is given.
-            Accelerate(lAxis, fAccel, 0);
+            // Deceleration -1 leaves it unchanged when only acceleration is given.
+            Accelerate(lAxis, fAccel, -1);
         }
 
         /// <summary>

@@ -78,9 +78,9 @@ namespace ORiN2.ManagedCAO
             {
                 var lenList = new List<int>();
                 var originalArray = (Array)obj;
-                // Arrays whose element type is neither decimal nor object cannot hold decimals, so
-                // they are passed through without copying.
-                if (arrayType != typeof(decimal) && arrayType != typeof(object))
+                // Arrays whose element type is neither decimal, object nor an array cannot hold
+                // decimals, so they are passed through without copying.
+                if (arrayType != typeof(decimal) && arrayType != typeof(object) && !arrayType.IsArray)
                     return originalArray;
 
                 // Record every dimension so the copy keeps the same shape, for example a 2x3 array
@@ -88,9 +88,9 @@ namespace ORiN2.ManagedCAO
                 for (int i = 0; i < originalArray.Rank; i++)
                     lenList.Add(originalArray.GetLength(i));
 
-                // Decimal elements become CurrencyWrapper; object arrays keep object so mixed
-                // elements and nested arrays can each be converted.
-                var newArray = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType, lenList.ToArray());
+                // Decimal elements become CurrencyWrapper; object arrays and arrays of arrays hold
+                // object so mixed elements and nested arrays can each be converted.
+                var newArray = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType.IsArray ? typeof(object) : arrayType, lenList.ToArray());
 
                 // Walk the flat element count and rebuild each multi-dimensional index, last
                 // dimension fastest.
@@ -118,9 +118,9 @@ namespace ORiN2.ManagedCAO
             var listItem = obj.GetType().GetProperty("Item");
             var listCount = obj.GetType().GetProperty("Count", typeof(int));
             var count = Convert.ToInt32(listCount.GetValue(obj, null));
-            // Lists always come out as a one-dimensional array of the element type, or of
-            // CurrencyWrapper for decimal lists.
-            var newArray2 = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType, count);
+            // Lists always come out as a one-dimensional array of the element type, of
+            // CurrencyWrapper for decimal lists, or of object for lists of arrays.
+            var newArray2 = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType.IsArray ? typeof(object) : arrayType, count);
             for (int i = 0; i < count; i++)
                 newArray2.SetValue(ConvertDecimalToCy(listItem.GetValue(obj, new object[] { i })), i);
             return newArray2;

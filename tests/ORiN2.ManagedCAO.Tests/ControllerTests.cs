@@ -87,7 +87,7 @@ namespace ORiN2.ManagedCAO.Tests
                     "Robot0.Drive(2, 10.5, \"J\")",
                     "Robot0.Speed(-1, 50)",
                     "Robot0.Accelerate(1, 20, 30)",
-                    "Robot0.Accelerate(2, 40, 0)",
+                    "Robot0.Accelerate(2, 40, -1)",
                     "Robot0.Change(\"Hand1\")",
                     "Robot0.Chuck(\"c\")",
                     "Robot0.Unchuck(\"u\")",
@@ -122,7 +122,7 @@ namespace ORiN2.ManagedCAO.Tests
 
             file.Copy("Pro2.pac", "");
             Assert.Equal(new[] { "Pro1.pac", "Pro2.pac" }, Ctrl.GetFileNames(""));
-            CCaoFile copy = Ctrl.AddFile("Pro2.pac", "");
+            CCaoFile copy = Ctrl.Files["Pro2.pac"];
             Assert.Equal("MOVE P, P1", copy.Value);
             copy.Move("Pro3.pac", "");
             Assert.Equal(new[] { "Pro1.pac", "Pro3.pac" }, Ctrl.GetFileNames(""));
