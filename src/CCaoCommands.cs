@@ -60,10 +60,10 @@ namespace ORiN2.ManagedCAO
 
             // Gives null for a command that exists in COM but was never added through this
             // collection.
-            var task = GetSameComObjectInstance(rawCmd);
+            var cmd = GetSameComObjectInstance(rawCmd);
             MarshalUtil.ReleaseComObject(rawCmd);
 
-            return task;
+            return cmd;
         }
 
         protected override void ReleaseUnmanagedObjects()

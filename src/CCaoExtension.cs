@@ -19,13 +19,13 @@ namespace ORiN2.ManagedCAO
         /// <summary> 
         /// 初期化します．
         /// </summary>
-        /// <param name="exts"></param>
-        internal CCaoExtension(interop.CAO.CaoExtension exts)
+        /// <param name="ext"></param>
+        internal CCaoExtension(interop.CAO.CaoExtension ext)
         {
-            _rawCaoExtension = exts;
+            _rawCaoExtension = ext;
 
             // Variables are wrapped eagerly, at construction.
-            _variables = new CCaoVariables(exts.Variables);
+            _variables = new CCaoVariables(ext.Variables);
         }
 
         #region プロパティ

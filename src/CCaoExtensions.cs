@@ -30,24 +30,24 @@ namespace ORiN2.ManagedCAO
         {
             // The COM add runs outside the lock; only the cache lookup and the insert are
             // serialized.
-            var rawExts = _rawCaoExtensions.Add(strName, strOption);
+            var rawExt = _rawCaoExtensions.Add(strName, strOption);
 
             lock (this)
             {
-                var exts = GetSameComObjectInstance(rawExts);
-                if (exts == null)
+                var ext = GetSameComObjectInstance(rawExt);
+                if (ext == null)
                 {
-                    exts = new CCaoExtension(rawExts);
-                    Add(exts);
+                    ext = new CCaoExtension(rawExt);
+                    Add(ext);
                 }
                 else
                 {
                     // A wrapper already exists for this object, so the extra reference just
                     // obtained is dropped and the cached wrapper is returned.
-                    MarshalUtil.ReleaseComObject(rawExts);
+                    MarshalUtil.ReleaseComObject(rawExt);
                 }
 
-                return exts;
+                return ext;
             }
         }
 
@@ -62,11 +62,11 @@ namespace ORiN2.ManagedCAO
             {
                 return null;
             }
-            CCaoExtension exts = GetSameComObjectInstance(rawExt);
-            if (exts == null)
+            CCaoExtension ext = GetSameComObjectInstance(rawExt);
+            if (ext == null)
             {
-                exts = new CCaoExtension(rawExt);
-                Add(exts);
+                ext = new CCaoExtension(rawExt);
+                Add(ext);
             }
             else
             {
@@ -75,7 +75,7 @@ namespace ORiN2.ManagedCAO
                 MarshalUtil.ReleaseComObject(rawExt);
             }
 
-            return exts;
+            return ext;
         }
 
         protected override void ReleaseUnmanagedObjects()

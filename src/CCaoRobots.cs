@@ -16,9 +16,9 @@ namespace ORiN2.ManagedCAO
 
         #region constructor
 
-        internal CCaoRobots(CaoRobots rbt)
+        internal CCaoRobots(CaoRobots robots)
         {
-            this._rawCaoRobots = rbt;
+            this._rawCaoRobots = robots;
         }
         #endregion
 
