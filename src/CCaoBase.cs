@@ -83,8 +83,7 @@ namespace ORiN2.ManagedCAO
             }
             else
             {
-                string[] result = { System.Convert.ToString(obj) };
-                return result;
+                return new string[] { System.Convert.ToString(obj) };
             }
         }
     }

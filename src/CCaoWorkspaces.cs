@@ -24,7 +24,7 @@ namespace ORiN2.ManagedCAO
             for (int i = 0; i < _rawCaoWorkspaces.Count; i++)
             {
                 // Indices run from 0 to Count-1 here; an empty collection adds nothing.
-                CaoWorkspace cw = (CaoWorkspace)_rawCaoWorkspaces.Item(i);
+                CaoWorkspace cw = _rawCaoWorkspaces.Item(i);
                 CCaoWorkspace ws = new CCaoWorkspace(cw);
                 Add(ws);
             }

@@ -12,8 +12,7 @@ namespace ORiN2.ManagedCAO
         {
             if (!Marshal.IsComObject(obj))
                 return 0;
-            int referenceCount = Marshal.ReleaseComObject(obj);
-            return referenceCount;
+            return Marshal.ReleaseComObject(obj);
         }
     }
 }
