@@ -34,20 +34,7 @@ namespace ORiN2.ManagedCAO
 
             lock (this)
             {
-                var ext = GetSameComObjectInstance(rawExt);
-                if (ext == null)
-                {
-                    ext = new CCaoExtension(rawExt);
-                    Add(ext);
-                }
-                else
-                {
-                    // A wrapper already exists for this object, so the extra reference just
-                    // obtained is dropped and the cached wrapper is returned.
-                    MarshalUtil.ReleaseComObject(rawExt);
-                }
-
-                return ext;
+                return GetOrAddWrapper(rawExt);
             }
         }
 
@@ -62,7 +49,15 @@ namespace ORiN2.ManagedCAO
             {
                 return null;
             }
-            CCaoExtension ext = GetSameComObjectInstance(rawExt);
+            return GetOrAddWrapper(rawExt);
+        }
+
+        /// <summary>
+        /// Returns the cached wrapper for a raw extension, or wraps and caches it when there is none.
+        /// </summary>
+        private CCaoExtension GetOrAddWrapper(interop.CAO.CaoExtension rawExt)
+        {
+            var ext = GetSameComObjectInstance(rawExt);
             if (ext == null)
             {
                 ext = new CCaoExtension(rawExt);
@@ -70,8 +65,8 @@ namespace ORiN2.ManagedCAO
             }
             else
             {
-                // Only the temporary reference from Item is released; the cached wrapper holds
-                // its own.
+                // A wrapper already exists for this object, so the extra reference just
+                // obtained is dropped and the cached wrapper is returned.
                 MarshalUtil.ReleaseComObject(rawExt);
             }
 

@@ -43,16 +43,7 @@ namespace ORiN2.ManagedCAO
             lock (this)
             {
                 // A repeated add of the same file returns the wrapper already tracked.
-                CCaoFile wrapperCaoFile = GetSameComObjectInstance(rawCaoFile);
-                if (wrapperCaoFile == null)
-                {
-                    wrapperCaoFile = new CCaoFile(rawCaoFile);
-                    base.Add(wrapperCaoFile);
-                }
-                else
-                    MarshalUtil.ReleaseComObject(rawCaoFile);
-
-                return wrapperCaoFile;
+                return GetOrAddWrapper(rawCaoFile);
             }
         }
         #endregion
@@ -69,6 +60,15 @@ namespace ORiN2.ManagedCAO
                 return null;
             // A file never added through this collection, such as a copy, is wrapped and tracked
             // here.
+            return GetOrAddWrapper(rawCaoFile);
+        }
+
+        /// <summary>
+        /// Returns the tracked wrapper for a raw file, or wraps and tracks it when there is none;
+        /// otherwise only the extra raw reference is released.
+        /// </summary>
+        private CCaoFile GetOrAddWrapper(CaoFile rawCaoFile)
+        {
             CCaoFile wrapperCaoFile = GetSameComObjectInstance(rawCaoFile);
             if (wrapperCaoFile == null)
             {
@@ -76,8 +76,8 @@ namespace ORiN2.ManagedCAO
                 base.Add(wrapperCaoFile);
             }
             else
-                // Only the lookup reference is released; the tracked wrapper keeps its own.
                 MarshalUtil.ReleaseComObject(rawCaoFile);
+
             return wrapperCaoFile;
         }
 
