@@ -62,6 +62,15 @@ namespace ORiN2.ManagedCAO
         }
 
         /// <summary>
+        /// Element type of the converted copy: CurrencyWrapper for decimal, object for arrays of
+        /// arrays, and the element type itself otherwise.
+        /// </summary>
+        private static Type GetCopyElementType(Type arrayType)
+        {
+            return arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType.IsArray ? typeof(object) : arrayType;
+        }
+
+        /// <summary>
         /// Convert specified object to multi-dimensional Array.
         /// </summary>
         /// <param name="obj">Must be an Array or List</param>
@@ -90,7 +99,7 @@ namespace ORiN2.ManagedCAO
 
                 // Decimal elements become CurrencyWrapper; object arrays and arrays of arrays hold
                 // object so mixed elements and nested arrays can each be converted.
-                var newArray = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType.IsArray ? typeof(object) : arrayType, lenList.ToArray());
+                var newArray = Array.CreateInstance(GetCopyElementType(arrayType), lenList.ToArray());
 
                 // Walk the flat element count and rebuild each multi-dimensional index, last
                 // dimension fastest.
@@ -120,7 +129,7 @@ namespace ORiN2.ManagedCAO
             var count = Convert.ToInt32(listCount.GetValue(obj, null));
             // Lists always come out as a one-dimensional array of the element type, of
             // CurrencyWrapper for decimal lists, or of object for lists of arrays.
-            var newArray2 = Array.CreateInstance(arrayType == typeof(decimal) ? typeof(System.Runtime.InteropServices.CurrencyWrapper) : arrayType.IsArray ? typeof(object) : arrayType, count);
+            var newArray2 = Array.CreateInstance(GetCopyElementType(arrayType), count);
             for (int i = 0; i < count; i++)
                 newArray2.SetValue(ConvertDecimalToCy(listItem.GetValue(obj, new object[] { i })), i);
             return newArray2;
